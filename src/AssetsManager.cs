@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class AssetsManager
+{
+    public static Object Load(string path)
+    {
+        return Resources.Load(path);
+    }
+}

@@ -1,0 +1,10 @@
+public class SoundManager
+{
+    public static bool SoundEnable = true;
+    public static SoundManager Instance = new SoundManager();
+
+    public void setSoundState(bool state)
+    {
+        SoundEnable = state;
+    }
+}

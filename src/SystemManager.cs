@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class SystemManager
+{
+    public static bool isNetworkAvailable()
+    {
+        return Application.internetReachability != NetworkReachability.NotReachable;
+    }
+}

@@ -1,0 +1,7 @@
+require "xlsdata/xlsdata"
+
+-- type: 1 score, 2 coins; value: the bonus as a fraction.
+LuaData_skill = XlsData({ "id", "name", "type", "value" }, {
+    { 1, "积分加成", 1, 0.1 },
+    { 2, "金币加成", 2, 0.2 },
+})
