@@ -1,5 +1,6 @@
 // The host's part: starts the game's classes, opens the screen named on the command line by its prefab
-// path with its data (ints, true/false, strings), then plays the commands read from standard input.
+// path with its data (ints, true/false, strings; name=value sets what a battle left, as the battle command
+// does), then plays the commands read from standard input.
 // After each command it runs a frame and prints the scene, the open screens, and the objects of the top
 // screen and of the layers over it: path, shown or hidden, label text, sprite name.
 using System;
@@ -11,7 +12,7 @@ using UnityEngine;
 static class Program
 {
     const string Commands = "commands: click <path> | touch <table> <cell> <path> | type <path> <text> | open <prefab> [data...] | "
-        + "press <x> <y> | move <x> <y> | release | battle <field> <value> | battle boss <id> <level> | frame";
+        + "press <x> <y> | move <x> <y> | release | battle <field> <value> | battle boss <id>:<level> | frame";
 
     static void Main(string[] args)
     {
@@ -22,7 +23,8 @@ static class Program
             return;
         }
         LuaManager.Init();
-        UIController.pushUI(args[0], args.Skip(1).Select(parse).ToArray());
+        foreach (string arg in args.Skip(1).Where(a => a.Contains('='))) battle(arg.Split('=')[0], arg.Split('=')[1]);
+        UIController.pushUI(args[0], args.Skip(1).Where(a => !a.Contains('=')).Select(parse).ToArray());
         show();
         for (string line; (line = Console.ReadLine()) != null;)
         {
@@ -68,7 +70,7 @@ static class Program
                 Host.Release();
                 break;
             case "battle":
-                battle(w);
+                battle(w[1], w[2]);
                 break;
             case "frame":
                 break;
@@ -83,18 +85,20 @@ static class Program
         if (!UICamera.Notify(button, "OnClick", null)) Console.WriteLine("click refused: " + button.name + " is hidden");
     }
 
-    // Plays the battle's part: sets what a battle leaves (GameAttribute, FightUIControll) for the screens after it.
-    static void battle(string[] w)
+    // Plays the battle's part: sets what a battle leaves (GameAttribute, FightUIControll) for the screens
+    // after it; "boss" adds a boss beaten, as "id:level".
+    static void battle(string name, string value)
     {
-        if (w[1] == "boss")
+        if (name == "boss")
         {
-            FightUIControll.getInstance().BossList.Add(new BossData { id = int.Parse(w[2]), level = int.Parse(w[3]) });
+            string[] boss = value.Split(':');
+            FightUIControll.getInstance().BossList.Add(new BossData { id = int.Parse(boss[0]), level = int.Parse(boss[1]) });
             return;
         }
         object target = new object[] { typeof(GameAttribute), GameAttribute.gameAttribute, FightUIControll.getInstance() }
-            .First(o => field(o, w[1]) != null);
-        FieldInfo f = field(target, w[1]);
-        f.SetValue(f.IsStatic ? null : target, Convert.ChangeType(parse(w[2]), f.FieldType));
+            .First(o => field(o, name) != null);
+        FieldInfo f = field(target, name);
+        f.SetValue(f.IsStatic ? null : target, Convert.ChangeType(parse(value), f.FieldType));
     }
 
     static FieldInfo field(object o, string name)
