@@ -68,9 +68,9 @@ public class Challengeboss : UIBase {
     }
 
     Int32 RandBossStage() {
-        // Range with ints excludes the upper bound, so rand is 0..88: stages 150031 and 150032 get
-        // 30 values each, 150033 gets 29, and the final return is never reached.
-        Int32 rand = UnityEngine.Random.Range(0, 89);
+        // Range with ints excludes the upper bound, so rand is 0..89: each stage gets 30 values, and
+        // the final return is never reached.
+        Int32 rand = UnityEngine.Random.Range(0, 90);
         if (rand < 30)
             return 150031;
         else if (rand < 60)

@@ -72,11 +72,14 @@ public class SettlementEndless : UIBase
 
         string msg = string.Empty;
         byte[] cb = null;
-        // When there is no account, msg stays empty and cb stays null, yet a send is still made
-        // below with whatever id getProtoId returns for the empty name.
+        // With no account the connection is closed and the player goes home, as on the other
+        // failure paths.
         if(uuid <= 0)
         {
             isRankUp = false;
+            NetworkManager.getInstance().CloseNetwork();
+            ReturnToHomepage();
+            return;
         }
         else
         {
