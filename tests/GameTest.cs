@@ -42,6 +42,7 @@ public abstract class GameTest : IDisposable
 
     protected string SavedText(string key) => File.ReadAllText(Path.Combine(dataDir, key + ".json"));
 
+    // The game server stand-in on a free port, and the game pointed at it.
     protected void StartServer()
     {
         server = new GameServer(0);
@@ -72,12 +73,22 @@ public abstract class GameTest : IDisposable
 
     protected static string Sprite(string path) => GameObject.Find(path).GetComponent<UISprite>().spriteName;
 
-    protected static bool Shown(string path) => GameObject.Find(path.Substring(0, path.IndexOf('/'))).transform.FindChild(path.Substring(path.IndexOf('/') + 1)).gameObject.activeInHierarchy;
+    protected static bool Shown(string path) => GameObject.Find(path).activeInHierarchy;
 
     // The open screens, bottom to top.
     protected static string Screens => string.Join(" > ", Host.Roots.Where(r => r.GetComponentsInChildren<UIBase>().Any(u => u.gameObject == r)).Select(r => r.name));
 
     protected static LuaInterface.LuaTable Player => LuaManager.Instance["localdata/localplayerinfo"].getTable("LocalPlayerInfo");
+
+    protected static int PlayerInt(string field) => SimpleFramework.Util.Int(Player[field]);
+
+    // Registers the player with the server, as the ranking button does for a new player.
+    protected static void Register()
+    {
+        Open("endlessmode/ui_endless");
+        Click("ui_endless/Button_highscore");
+        SceneController.replaceScene(0);
+    }
 
     protected static int Item(int id) => SimpleFramework.Util.Int(LuaManager.callFunction("localdata/localitemlist", "LocalItemList.getItemNum", id)[0]);
 }

@@ -57,7 +57,7 @@ public class GameServer
                 new Thread(() => serve(client)) { IsBackground = true }.Start();
             }
         }
-        catch (SocketException) { }  // stopped
+        catch (Exception) { }  // stopped
     }
 
     void serve(TcpClient client)
