@@ -23,10 +23,10 @@ function LocalData(name, defaults)
     return t
 end
 
--- A function that adds its argument to t[field] and saves.
-function LocalDataAdder(t, field)
-    return function(d)
-        t[field] = t[field] + d
+-- A function that sets t[field] to its argument, or with add adds it, and saves.
+function LocalDataField(t, field, add)
+    return function(v)
+        t[field] = add and t[field] + v or v
         t.Save()
     end
 end

@@ -14,15 +14,8 @@ function LocalGuideInfo.getGuideTable()
     return steps
 end
 
-function LocalGuideInfo.setGuideIndex(i)
-    LocalGuideInfo.m_guideIndex = i
-    LocalGuideInfo.Save()
-end
-
-function LocalGuideInfo.setGuideDonext(v)
-    LocalGuideInfo.m_guideDonext = v
-    LocalGuideInfo.Save()
-end
+LocalGuideInfo.setGuideIndex = LocalDataField(LocalGuideInfo, "m_guideIndex")
+LocalGuideInfo.setGuideDonext = LocalDataField(LocalGuideInfo, "m_guideDonext")
 
 -- Runs step i of the tutorial.
 function LocalGuideInfo.GuideByIndex(i)

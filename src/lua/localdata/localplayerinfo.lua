@@ -16,17 +16,9 @@ if LocalPlayerInfo.m_resetDay ~= os.date("%Y-%m-%d") then
     LocalPlayerInfo.m_ChallengeCountReset = 0
 end
 
-LocalPlayerInfo.ChangeCoin = LocalDataAdder(LocalPlayerInfo, "m_Coin")
-LocalPlayerInfo.ChangeDiamond = LocalDataAdder(LocalPlayerInfo, "m_Diamond")
-LocalPlayerInfo.ChangePower = LocalDataAdder(LocalPlayerInfo, "m_Power")
-LocalPlayerInfo.ChangeChallengeCount = LocalDataAdder(LocalPlayerInfo, "m_ChallengeBossCount")
-
-function LocalPlayerInfo.ResetChallengeCount(n)
-    LocalPlayerInfo.m_ChallengeBossCount = n
-    LocalPlayerInfo.Save()
-end
-
-function LocalPlayerInfo.SetMaxScore(score)
-    LocalPlayerInfo.m_MaxScore = score
-    LocalPlayerInfo.Save()
-end
+LocalPlayerInfo.ChangeCoin = LocalDataField(LocalPlayerInfo, "m_Coin", true)
+LocalPlayerInfo.ChangeDiamond = LocalDataField(LocalPlayerInfo, "m_Diamond", true)
+LocalPlayerInfo.ChangePower = LocalDataField(LocalPlayerInfo, "m_Power", true)
+LocalPlayerInfo.ChangeChallengeCount = LocalDataField(LocalPlayerInfo, "m_ChallengeBossCount", true)
+LocalPlayerInfo.ResetChallengeCount = LocalDataField(LocalPlayerInfo, "m_ChallengeBossCount")
+LocalPlayerInfo.SetMaxScore = LocalDataField(LocalPlayerInfo, "m_MaxScore")
