@@ -69,6 +69,8 @@ public abstract class GameTest : IDisposable
         return Click(table + "/Cell" + cell + "/" + button);
     }
 
+    protected static GameObject Find(string path) => GameObject.Find(path);
+
     protected static string Label(string path) => GameObject.Find(path).GetComponent<UILabel>().text;
 
     protected static string Sprite(string path) => GameObject.Find(path).GetComponent<UISprite>().spriteName;
