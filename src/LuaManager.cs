@@ -41,7 +41,7 @@ public class LuaManager
     {
         get
         {
-            lua.GetFunction("require").Call(module);
+            require(module);
             return this;
         }
     }
@@ -54,7 +54,8 @@ public class LuaManager
     // Calls "fn" or "Table.fn" of the module and gives all its results.
     public static object[] callFunction(string module, string fn, params object[] args)
     {
-        object[] results = Instance[module].getFunction(fn).Call(args);
+        require(module);
+        object[] results = lua.GetFunction(fn).Call(args);
         for (int i = 0; i < results.Length; i++)
         {
             results[i] = LuaTable.wrap(results[i]);
@@ -140,9 +141,9 @@ public class LuaManager
         }
     }
 
-    LuaFunction getFunction(string fn)
+    static void require(string module)
     {
-        return lua.GetFunction(fn);
+        lua.GetFunction("require").Call(module);
     }
 
     static LuaTable protocol(string name)
