@@ -2,9 +2,10 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// A list of cells, the children Cell0, Cell1, ...; UpdateCell fills one. NGUI delivers here a click on
-/// anything inside a cell, passed on as OnTouch(cell index, button name), and after registerButtonDrag a
-/// press and a release there, as OnDragStart and OnDragEnd.
+/// A list of cells, the children Cell0, Cell1, ... (copies of the template cell "Cell" when the layout
+/// has one); UpdateCell fills one. NGUI delivers here a click on anything inside a cell, passed on as
+/// OnTouch(cell index, button name), and after registerButtonDrag a press and a release there, as
+/// OnDragStart and OnDragEnd.
 /// </summary>
 public class TableView : MonoBehaviour
 {
@@ -35,10 +36,24 @@ public class TableView : MonoBehaviour
         }
     }
 
+    // A missing cell is made from the layout's template cell, the child "Cell", when there is one.
     public Transform getCellAtIndex(int index)
     {
         cellsMade = Math.Max(cellsMade, index + 1);
+        Transform template = child("Cell");
+        if (template != null && child("Cell" + index) == null)
+        {
+            GameObject cell = (GameObject)Instantiate(template.gameObject);
+            cell.name = "Cell" + index;
+            cell.transform.parent = transform;
+        }
         return transform.FindChild("Cell" + index);
+    }
+
+    // The child of that name, or null: unlike FindChild, this creates nothing.
+    Transform child(string name)
+    {
+        return Array.Find(gameObject.GetComponentsInChildren<Transform>(), t => t.parent == transform && t.name == name);
     }
 
     public void UpdateCellAtIndex(int index)

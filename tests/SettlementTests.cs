@@ -39,6 +39,7 @@ public class SettlementTests : GameTest
         Assert.Equal("1,200,000", Label("settlementendless/Integral"));
         Assert.Equal("3,000", Label("settlementendless/Coin"));
         Assert.Equal("card2", Sprite("settlementendless/BossList/Cell0/Boss1Icon"));
+        Assert.Equal("Lv.5", Label("settlementendless/BossList/Cell0/Boss1Level"));
         Assert.Contains("\"m_monsterNum\":12", SavedText("LocalDailyTask"));
         Assert.Contains("\"m_value\":12", SavedText("LocalAchievementData"));
         // The one-time package opens over the results, once.

@@ -15,6 +15,9 @@ public class SignTests : GameTest
         Assert.Equal("qiandao_bg4", Sprite(Days + "3"));
         Assert.False(Shown(Days + "3/Sprite_mask"));
         Assert.Equal("", Sprite(Days + "4"));
+        Assert.True(Shown(Days + "2/Sprite_gou"));
+        Assert.False(Shown(Days + "3/Sprite_gou"));
+        Assert.False(Shown(Days + "7/Sprite_gou"));
 
         Click("ui_sign/Button_sign");
         Assert.Equal("ui_rewardlayer", Screens);

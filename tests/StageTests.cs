@@ -40,6 +40,7 @@ public class StageTests : GameTest
         Assert.Equal("获得星星数：22", Label("ui_stage/Anchor_rightbottom/Sprite/text_count"));
         Assert.Equal(11, UIStage.getPassStageNum());
         Assert.True(Shown(Map + "/Cell1/StageNode0/star2"));
+        Assert.False(Shown(Map + "/Cell1/StageNode0/star3"));
         Assert.Equal("stateboss_1", Sprite(Map + "/Cell1/StageNode10/Sprite_bg"));
         Assert.False(Shown(Map + "/Cell1/StageNode10/stagenum"));
         Assert.Equal(Find(Map + "/Cell0/StageNode0").transform, Find("stagesign").transform.parent);
@@ -54,6 +55,9 @@ public class StageTests : GameTest
         Open("stage/ui_stage");
         Assert.Equal("state_starstate2", Sprite(Map + "/Cell0/StageNode0/Sprite_bg"));
         Assert.Equal("20", Label(Map + "/Cell0/StageNode0/Sprite_lock/Label_lockstar"));
+        Assert.True(Shown(Map + "/Cell0/StageNode0/Sprite_lock"));
+        Assert.False(Shown(Map + "/Cell0/StageNode1/Sprite_lock"));
+        Assert.False(Shown(Map + "/Cell0/StageNode0/star1"));
         Touch(Map, 0, "StageNode0/Button0");
         Assert.Equal("请完成累计星数以解锁当前关卡", Label("ui_messagebox/Anchor_center/Label_text"));
     }
