@@ -1,6 +1,6 @@
-// The host's part: starts the game's classes, opens the screen named on the command line by its prefab
-// path with its data (ints, true/false, strings; name=value sets what a battle left, as the battle command
-// does), then plays the commands read from standard input.
+// The host's part: starts the game's classes (the Lua state, the network manager), opens the screen named
+// on the command line by its prefab path with its data (ints, true/false, strings; name=value sets what a
+// battle left, as the battle command does), then plays the commands read from standard input.
 // After each command it runs a frame and prints the scene, the open screens, and the objects of the top
 // screen and of the layers over it: path, shown or hidden, label text, sprite name.
 using System;
@@ -23,6 +23,7 @@ static class Program
             return;
         }
         LuaManager.Init();
+        SimpleFramework.Manager.NetworkManager.getInstance();
         foreach (string arg in args.Skip(1).Where(a => a.Contains('='))) battle(arg.Split('=')[0], arg.Split('=')[1]);
         UIController.pushUI(args[0], args.Skip(1).Where(a => !a.Contains('=')).Select(parse).ToArray());
         show();

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net.Sockets;
 
@@ -6,18 +7,25 @@ namespace SimpleFramework.Manager
 {
     /// <summary>
     /// The connection to the game server, at the address and port of the Lua config. A message goes as
-    /// its protocol id, its length and its bytes, and the reply comes back the same way. Calls are
-    /// synchronous; a failed send or reply posts "Msg_NetworkError".
+    /// its protocol id, its length and its bytes, and the reply comes back the same way. Connecting is
+    /// synchronous; as the framework's socket thread hands them to the game, a reply reaches its callback,
+    /// and a failed send or reply posts "Msg_NetworkError", on the next frame.
     /// </summary>
-    public class NetworkManager
+    public class NetworkManager : UnityEngine.MonoBehaviour
     {
         const int TimeoutMilliseconds = 5000;
 
-        static NetworkManager instance = new NetworkManager();
+        static NetworkManager instance;
         TcpClient client;
+        Queue<Action> events = new Queue<Action>();
 
+        // The manager lives on an object of its own, made when it is first asked for.
         public static NetworkManager getInstance()
         {
+            if (instance == null)
+            {
+                instance = new UnityEngine.GameObject("NetworkManager").GetComponent<NetworkManager>();
+            }
             return instance;
         }
 
@@ -62,10 +70,25 @@ namespace SimpleFramework.Manager
             {
                 UnityEngine.MonoBehaviour.print("network error: " + e.Message);
                 CloseNetwork();
-                UNotificationCenter.sharedNotificationCenter().postNotification("Msg_NetworkError");
+                events.Enqueue(() => UNotificationCenter.sharedNotificationCenter().postNotification("Msg_NetworkError"));
                 return;
             }
-            callback(replyId, reply);
+            events.Enqueue(() => callback(replyId, reply));
+        }
+
+        // Hands over what came since the last frame, and what those callbacks send in turn.
+        void Update()
+        {
+            while (events.Count > 0)
+            {
+                events.Dequeue()();
+            }
+        }
+
+        void OnDestroy()
+        {
+            CloseNetwork();
+            instance = null;
         }
 
         public void CloseNetwork()

@@ -1,3 +1,7 @@
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
+using UnityEngine;
 using Xunit;
 
 public class SettingTests : GameTest
@@ -40,6 +44,24 @@ public class SettingTests : GameTest
         Assert.Equal("{\"m_bills\":[]}", SavedText("LocalBillInfo"));
         Assert.False(Shown("ui_setting/Anchor_center/Sprite_bg1/Button_dingdan"));
         Assert.Equal("ui_setting > ui_rewardlayer", Screens);
+    }
+
+    [Fact]
+    public void BillQueryTimesOutWhenTheServerClosesUnanswered()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        Task.Run(() => { using (TcpClient c = listener.AcceptTcpClient()) c.GetStream().Read(new byte[64], 0, 64); });
+        LuaManager.Instance["config/gameconfig"].getTable("GameConfig")["serverport"] = ((IPEndPoint)listener.LocalEndpoint).Port;
+        Saved("LocalBillInfo", "{\"m_bills\":[{\"m_billId\":\"B7\",\"m_dropId\":5019,\"m_time\":" + DateManager.getInstance().getTotalSeconds() + "}]}");
+        Open("setting/ui_setting");
+        // The failure reaches the screen on the next frame, with the request pending and the loading layer up.
+        UICamera.Notify(Find("ui_setting/Anchor_center/Sprite_bg1/Button_dingdan"), "OnClick", null);
+        Assert.Contains(Host.Roots, r => r.name == "ui_loadinglayer");
+        Host.Frame();
+        Assert.Equal("请求支付结果超时，请稍后重试", Label("ui_tiplayer/Label_tip"));
+        Assert.DoesNotContain(Host.Roots, r => r.name == "ui_loadinglayer");
+        listener.Stop();
     }
 
     [Fact]
