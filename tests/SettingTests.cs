@@ -46,6 +46,12 @@ public class SettingTests : GameTest
         Assert.Equal("ui_setting > ui_rewardlayer", Screens);
     }
 
+    // One bill, saved just now.
+    void SavedFreshBill()
+    {
+        Saved("LocalBillInfo", "{\"m_bills\":[{\"m_billId\":\"B7\",\"m_dropId\":5019,\"m_time\":" + DateManager.getInstance().getTotalSeconds() + "}]}");
+    }
+
     [Fact]
     public void BillQueryTimesOutWhenTheServerClosesUnanswered()
     {
@@ -53,7 +59,7 @@ public class SettingTests : GameTest
         listener.Start();
         Task.Run(() => { using (TcpClient c = listener.AcceptTcpClient()) c.GetStream().Read(new byte[64], 0, 64); });
         LuaManager.Instance["config/gameconfig"].getTable("GameConfig")["serverport"] = ((IPEndPoint)listener.LocalEndpoint).Port;
-        Saved("LocalBillInfo", "{\"m_bills\":[{\"m_billId\":\"B7\",\"m_dropId\":5019,\"m_time\":" + DateManager.getInstance().getTotalSeconds() + "}]}");
+        SavedFreshBill();
         Open("setting/ui_setting");
         // The failure reaches the screen on the next frame, with the request pending and the loading layer up.
         UICamera.Notify(Find("ui_setting/Anchor_center/Sprite_bg1/Button_dingdan"), "OnClick", null);
@@ -68,7 +74,7 @@ public class SettingTests : GameTest
     public void BillQueryWithNoServer()
     {
         LuaManager.Instance["config/gameconfig"].getTable("GameConfig")["serverport"] = 1;
-        Saved("LocalBillInfo", "{\"m_bills\":[{\"m_billId\":\"B7\",\"m_dropId\":5019,\"m_time\":" + DateManager.getInstance().getTotalSeconds() + "}]}");
+        SavedFreshBill();
         Open("setting/ui_setting");
         Click("ui_setting/Anchor_center/Sprite_bg1/Button_dingdan");
         Assert.Equal("网络连接失败，请稍后重试", Label("ui_tiplayer/Label_tip"));
