@@ -107,8 +107,8 @@ public class SettlementEndless : UIBase
         if(succeed == true)
         {
             m_rank = Util.Int(response["myrank"]);
-            // GameAttribute.gameAttribute.Rank is the rank before this run and is not updated
-            // here. The reward calculation depends on it still holding the old value.
+            // GameAttribute.gameAttribute.Rank is the rank before this run until the rank-up
+            // rewards are credited. The reward calculation depends on it still holding the old value.
             m_rankUpNum = GameAttribute.gameAttribute.Rank - m_rank;
             if(m_rankUpNum > 0)
             {
@@ -153,7 +153,7 @@ public class SettlementEndless : UIBase
         {
             m_rankUpNode.SetActive(true);
             // The rewards are credited as soon as the panel opens, with no separate claim step.
-            // Opening the panel a second time would grant them again.
+            // The stored rank then becomes the new one, so another reply grants nothing again.
             InitRankUpNode();
         }
         else
@@ -186,6 +186,7 @@ public class SettlementEndless : UIBase
         int rDiamaond = GetRankUpDiamondReward();
         label4.text = rDiamaond.ToString();
         LuaManager.callFunction("localdata/localplayerinfo", "LocalPlayerInfo.ChangeDiamond", new object[]{rDiamaond, true});
+        GameAttribute.gameAttribute.Rank = m_rank;
     }
 
     /// <summary>

@@ -75,6 +75,11 @@ public class SettlementTests : GameTest
         Assert.Equal(1000 + coins, PlayerInt("m_Coin"));
         Assert.Equal(50 + diamonds, PlayerInt("m_Diamond"));
         Assert.Equal(coins == 0 ? "ui_home" : "settlementendless", Screens);
+        // Continue again on the open panel: the climb is paid once, then home.
+        if (coins > 0) Click("settlementendless/ButtonContinue");
+        Assert.Equal(1000 + coins, PlayerInt("m_Coin"));
+        Assert.Equal(50 + diamonds, PlayerInt("m_Diamond"));
+        Assert.Equal("ui_home", Screens);
     }
 
     [Fact]
