@@ -115,8 +115,9 @@ public class UIAchievement : UIBase {
 
         if(progress_bar.GetComponent<UIProgressBar>().value >= 1.0f) {
 
-            // An m_state of -1 lets the reward be claimed even at the end of a chain.
-            if(Util.Int(data["m_state"]) == -1){
+            // An m_state of at most 0 (not yet claimed) lets the reward be claimed even at the end
+            // of a chain, as the red badge counts it.
+            if(Util.Int(data["m_state"]) <= 0){
                 bg.FindChild("Button").gameObject.SetActive(true);
                 bg.FindChild("Label_ing").gameObject.SetActive(false);
             }else if(achievexsl.NextId != -1) {

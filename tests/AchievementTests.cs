@@ -28,6 +28,17 @@ public class AchievementTests : GameTest
     }
 
     [Fact]
+    public void AChainsEndReachedButNotClaimedCanBeClaimed()
+    {
+        Saved("LocalAchievementData", "{\"m_achieves\":[{\"m_id\":2002,\"m_value\":5,\"m_state\":0}]}");
+        var screen = (UIAchievement)Open("achievement/ui_achievement");
+        Assert.Equal(1, screen.getHongbiaoNum());
+        Assert.True(Touch("ui_achievement/list_achievement", 0, "Sprite/Button"));
+        Assert.Equal(0, screen.getHongbiaoNum());
+        Assert.Contains("\"m_state\":\"1\"", SavedText("LocalAchievementData"));
+    }
+
+    [Fact]
     public void ProgressFromARunAndTheTaskButton()
     {
         Open("achievement/ui_achievement", false);
