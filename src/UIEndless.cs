@@ -278,13 +278,13 @@ public class UIEndless : UIBase {
         Transform txt_desc = anchor_item.FindChild("text2");
         Transform sp_funicon = null;
         Transform txt_funb = null;
-        string protoName = SimpleFramework.AppConst.AppName;
-        if (protoName == "happyrun")
+        string appName = SimpleFramework.AppConst.AppName;
+        if (appName == "happyrun")
         {
             sp_funicon = anchor_item.FindChild("Button/Sprite/Sprite_icon");
             txt_funb = anchor_item.FindChild("Button/Sprite/Label_count");
         }
-        else if (protoName == "doulong")
+        else if (appName == "doulong")
         {
             sp_funicon = anchor_item.FindChild("Button/Sprite_icon");
             txt_funb = anchor_item.FindChild("Button/Label_count");

@@ -94,12 +94,12 @@ public class UIHighscore : UIBase {
         Transform txt_name = anchor_item.FindChild("Label_name");
         Transform txt_score = anchor_item.FindChild("Label_score");
       
-        string protoName = SimpleFramework.AppConst.AppName;
-        if (protoName == "happyrun")
+        string appName = SimpleFramework.AppConst.AppName;
+        if (appName == "happyrun")
         {
             Sp_ranktop = anchor_item.FindChild("Sprite_rank");
         }
-        else if (protoName == "doulong")
+        else if (appName == "doulong")
         {
             Sp_ranktop = null;
         }
@@ -112,7 +112,7 @@ public class UIHighscore : UIBase {
         // starting at ranks 1 to 3.
         if (index <= 2) //top3
         {
-            if (protoName == "happyrun")
+            if (appName == "happyrun")
             {
                 Sp_ranktop.gameObject.SetActive(true);
                 Sp_ranktop.GetComponent<UISprite>().spriteName = "endless_stage_icon" + (index + 1).ToString();
@@ -151,7 +151,7 @@ public class UIHighscore : UIBase {
                 anchor_item.FindChild("Button_changename").gameObject.SetActive(false);
             }
 
-            if (protoName == "doulong" && data_highscore.myRank > 3)
+            if (appName == "doulong" && data_highscore.myRank > 3)
             {
                 UISprite Sp_anchor = anchor_item.GetComponent<UISprite>();
                 Sp_anchor.atlas = SpListBg.GetComponent<UISprite>().atlas;
