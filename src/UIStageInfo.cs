@@ -32,7 +32,7 @@ public class UIStageInfo : UIBase
                 // One stamina is spent before the battle scene loads.
                 LuaManager.callFunction("localdata/localplayerinfo", "LocalPlayerInfo.ChangePower", -1, false);
 				GameAttribute.StageId = stageId;
-				SceneController.replaceScene(2);
+				SceneController.replaceScene(SceneDefine.SCENE_BATTLE);
 				PluginUmeng.Event("GKGoNum", stageId.ToString());
 				PluginUmeng.Event("GKClickLayerNum", "关卡战斗界面");
 			}
