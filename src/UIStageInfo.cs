@@ -20,9 +20,9 @@ public class UIStageInfo : UIBase
         if (button.name == "Button_enterfight")
         {
 			LuaTable localPlayerInfoTb = LuaManager.Instance["localdata/localplayerinfo"].getTable("LocalPlayerInfo");
-			int oldCSL = Util.Int(localPlayerInfoTb["m_Power"]);
+			int playerPower = Util.Int(localPlayerInfoTb["m_Power"]);
 			// Zero or negative stamina blocks the start and offers the shop instead.
-			if (oldCSL <= 0)
+			if (playerPower <= 0)
 			{
 				UIMessagebox.Show("体力不足，请去商城购买体力");
 				UIMessagebox.setCallBack(messageboxCallback);
@@ -58,7 +58,7 @@ public class UIStageInfo : UIBase
 
     public void initData()
     {
-        DataStage TeachDataStage = new DataStage(stageId);
+        DataStage dataStage = new DataStage(stageId);
 
         Transform root = GameObject.Find("ui_stageinfo/Anchor_center").transform;
         Transform title = root.FindChild("Sprite_bg2/text_stageinfo");
@@ -72,41 +72,41 @@ public class UIStageInfo : UIBase
         Transform coin1 = root.FindChild("Sprite_task1/count1");
         Transform coin2 = root.FindChild("Sprite_task2/count2");
         Transform coin3 = root.FindChild("Sprite_task3/count3");
-        title.GetComponent<UILabel>().text = TeachDataStage.Name;
-        content.GetComponent<UILabel>().text = TeachDataStage.Description;
+        title.GetComponent<UILabel>().text = dataStage.Name;
+        content.GetComponent<UILabel>().text = dataStage.Description;
 
         // A mission id of 0 or less means the slot is unused, so its panel is hidden.
-        if (TeachDataStage.MissionId1 > 0)
+        if (dataStage.MissionId1 > 0)
         {
-            DataStageMission TeachDataStageMission1 = new DataStageMission(TeachDataStage.MissionId1);
-            task1.GetComponent<UILabel>().text = string.Format("1.{0}", TeachDataStageMission1.Name);
-            DataDrops rTeachDataDrops1 = new DataDrops(TeachDataStageMission1.RewardId);
+            DataStageMission dataStageMission1 = new DataStageMission(dataStage.MissionId1);
+            task1.GetComponent<UILabel>().text = string.Format("1.{0}", dataStageMission1.Name);
+            DataDrops dataDrops1 = new DataDrops(dataStageMission1.RewardId);
             // Only the amount of the first drop item is shown.
-            coin1.GetComponent<UILabel>().text = rTeachDataDrops1.getItemAtIndex(0).Number.ToString();
+            coin1.GetComponent<UILabel>().text = dataDrops1.getItemAtIndex(0).Number.ToString();
         }
         else
         {
             task_content1.gameObject.SetActive(false);
         }
 
-        if (TeachDataStage.MissionId2 > 0)
+        if (dataStage.MissionId2 > 0)
         {
-            DataStageMission TeachDataStageMission2 = new DataStageMission(TeachDataStage.MissionId2);
-            task2.GetComponent<UILabel>().text = string.Format("2.{0}", TeachDataStageMission2.Name);
-            DataDrops pTeachDataDrops2 = new DataDrops(TeachDataStageMission2.RewardId);
-            coin2.GetComponent<UILabel>().text = pTeachDataDrops2.getItemAtIndex(0).Number.ToString();
+            DataStageMission dataStageMission2 = new DataStageMission(dataStage.MissionId2);
+            task2.GetComponent<UILabel>().text = string.Format("2.{0}", dataStageMission2.Name);
+            DataDrops dataDrops2 = new DataDrops(dataStageMission2.RewardId);
+            coin2.GetComponent<UILabel>().text = dataDrops2.getItemAtIndex(0).Number.ToString();
         }
         else
         {
             task_content2.gameObject.SetActive(false);
         }
 
-        if (TeachDataStage.MissionId3 > 0)
+        if (dataStage.MissionId3 > 0)
         {
-            DataStageMission TeachDataStageMission3 = new DataStageMission(TeachDataStage.MissionId3);
-            task3.GetComponent<UILabel>().text = string.Format("3.{0}", TeachDataStageMission3.Name);
-            DataDrops TeachDataDrops3 = new DataDrops(TeachDataStageMission3.RewardId);
-            coin3.GetComponent<UILabel>().text = TeachDataDrops3.getItemAtIndex(0).Number.ToString();
+            DataStageMission dataStageMission3 = new DataStageMission(dataStage.MissionId3);
+            task3.GetComponent<UILabel>().text = string.Format("3.{0}", dataStageMission3.Name);
+            DataDrops dataDrops3 = new DataDrops(dataStageMission3.RewardId);
+            coin3.GetComponent<UILabel>().text = dataDrops3.getItemAtIndex(0).Number.ToString();
         }
         else
         {
