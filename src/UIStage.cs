@@ -508,13 +508,13 @@ public class UIStage : UIBase
         if (LocalDataManager.haveKey("LocalStageData"))
         {
             LuaManager.callFunction("localdata/localstagedata", "LocalStageData.readData");
-            LuaTable localPlayerInfoTb = LuaManager.Instance["localdata/localstagedata"].getTable("LocalStageData");
+            LuaTable localStageDataTable = LuaManager.Instance["localdata/localstagedata"].getTable("LocalStageData");
             
-            return localPlayerInfoTb;
+            return localStageDataTable;
         }
         LuaManager.callFunction("localdata/localstagedata", "LocalStageData.InitData");
-        LuaTable localPlayerInfoTb2 = LuaManager.Instance["localdata/localstagedata"].getTable("LocalStageData");
-        return localPlayerInfoTb2;
+        LuaTable localStageDataTable2 = LuaManager.Instance["localdata/localstagedata"].getTable("LocalStageData");
+        return localStageDataTable2;
     }
     private static LuaTable getStarRewardData()
     {
