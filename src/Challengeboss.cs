@@ -27,7 +27,6 @@ public class Challengeboss : UIBase {
    /// </summary>
    public void ResetChallengeCount() {
         LuaTable tb = LuaManager.Instance["localdata/localplayerinfo"].getTable("LocalPlayerInfo");
-        tb = LuaManager.Instance["localdata/localplayerinfo"].getTable("LocalPlayerInfo");
         Int32 playerChallengeCount = SimpleFramework.Util.Int(tb["m_ChallengeBossCount"]);
         Int32 playerBossItem = SimpleFramework.Util.Int(LuaManager.callFunction("localdata/localitemlist", "LocalItemList.getItemNum", 70034)[0]);
         Int32 TotalCount = playerChallengeCount + playerBossItem;
@@ -37,7 +36,6 @@ public class Challengeboss : UIBase {
 
     void intiUI() {
         LuaTable tb = LuaManager.Instance["localdata/localplayerinfo"].getTable("LocalPlayerInfo");
-        tb = LuaManager.Instance["localdata/localplayerinfo"].getTable("LocalPlayerInfo");
         Int32 CountReset = SimpleFramework.Util.Int(tb["m_ChallengeCountReset"]);
         // Resets the free count only while m_ChallengeCountReset is 0, then sets it to 1 and
         // saves, so reopening the screen does not grant the reset again.
