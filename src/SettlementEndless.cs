@@ -749,9 +749,6 @@ public class SettlementEndless : UIBase
     //UI
     public override void onButtonClick(GameObject button)
     {
-        // nMaxStageId is never read.
-        int nMaxStageId = 10;
-
         if(button.name == "ButtonBeStrong")
         {
             UIHome.bRandRole = false;
