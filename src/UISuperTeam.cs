@@ -363,7 +363,7 @@ public class UISuperTeam : UIBase {
                     LuaManager.callFunction("localdata/localplayerinfo", "LocalPlayerInfo.Save");
 
                     PluginUmeng.Event("JSBugchaorenSuccess", data.Id.ToString());
-                    PluginUmeng.Pay((double)data.Price, data.Name, 1);
+                    PluginUmeng.Pay(data.Price, data.Name, 1);
                     
                     UIController.popUI();
                     UIRewardLayer.getReward(data.RewardId);
